@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using System.Collections;
+using SG;
 
 public class GlobalClick:MonoBehaviour {
 

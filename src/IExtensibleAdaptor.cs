@@ -2,7 +2,6 @@ using System;
 
 using ILRuntime.Runtime.Enviorment;
 using ILRuntime.CLR.Method;
-using ILRuntime.CLR.Utils;
 using ILRuntime.CLR.TypeSystem;
 using ILRuntime.Runtime.Intepreter;
 using ProtoBuf;
@@ -68,7 +67,7 @@ public class IExtensibleAdaptor : CrossBindingAdaptor
             IMethod m = instance.Type.GetMethod("GetExtensionObject", 1);
             if (m != null)
             {
-                res = appdomain.Invoke(m, instance, null);
+                res = appdomain.Invoke(m, instance, createIfMissing);
             }
             return res as ProtoBuf.IExtension;
         }

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using DG.Tweening;
+using SG;
 
 public class LeagueMessage : MonoBehaviour, ITemplatable {
 	public static UITemplates<LeagueMessage> Templates = new UITemplates<LeagueMessage>(null);
@@ -33,7 +34,7 @@ public class LeagueMessage : MonoBehaviour, ITemplatable {
 	private static Text marqueeContent;
 
 
-	private static Queue<string> msgQueue = new Queue<string>();
+	private static Queue<KeyValuePair<string, int>> msgQueue = new Queue<KeyValuePair<string, int>>();
 
 	private static int playNum;
 
@@ -43,11 +44,9 @@ public class LeagueMessage : MonoBehaviour, ITemplatable {
 
 	public static void RollMessage(string msg, int runNum)
 	{
-		// While a message rolls, new ones only queue. Their runNum is dropped, and each later
-		// replays with the previous message's loop count.
+		// While a message rolls, new ones only queue, each with its own loop count.
 		if (isRoll) {
-			string maq = msg;
-			msgQueue.Enqueue(maq);
+			msgQueue.Enqueue(new KeyValuePair<string, int>(msg, runNum));
 			return;
 		}
 
@@ -106,8 +105,8 @@ public class LeagueMessage : MonoBehaviour, ITemplatable {
 		isRoll = false;
 		if(msgQueue.Count > 0)
 		{
-			string msg = msgQueue.Dequeue();
-			RollMessage(msg, playNum);
+			var msg = msgQueue.Dequeue();
+			RollMessage(msg.Key, msg.Value);
 		}
 		else{
 			updateHorseLampDesc = false;

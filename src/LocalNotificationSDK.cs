@@ -73,7 +73,7 @@ public class LocalNotificationSDK : MonoBehaviour
             {
                 if (System.DateTime.Now.Hour < newDate.Hour)
                 {
-                    long delay = 24 * 60 * 60 - ((newDate.Hour - System.DateTime.Now.Hour) * 60 * 60 + (newDate.Minute - System.DateTime.Now.Minute) * 60 + (newDate.Second - System.DateTime.Now.Second));
+                    long delay = (newDate.Hour - System.DateTime.Now.Hour) * 60 * 60 + (newDate.Minute - System.DateTime.Now.Minute) * 60 + (newDate.Second - System.DateTime.Now.Second);
                     delay *= 1000;
                     // One day in milliseconds, used as the repeat interval.
                     long deltaTime = 24 * 60 * 60 * 1000;

@@ -72,6 +72,14 @@ public class NetworkManager : TSingleton<NetworkManager>
             {
                 LibProtobuf.SetDouble(fieldName, (System.Double)msgValue);
             }
+            else if (msgValue.GetType() == typeof(System.Byte[]))
+            {
+                byte[] bytes = msgValue as byte[];
+                if (bytes.Length > 0)
+                {
+                    LibProtobuf.SetBytes(fieldName, ref bytes[0], bytes.Length);
+                }
+            }
             else if (msgValue is System.Collections.IList)
             {
                 foreach (var item in msgValue as System.Collections.IList)

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using ILRuntime.CLR.Method;
+using SG;
 
 /// <summary>
 /// 脚本父类
@@ -331,7 +332,7 @@ public class ScriptBehaviour: MonoBehaviour
         if (_scriptObject == null)
             DebugConsole.LogError("not have object invoke member function");
 
-        return ScriptClient.CallFunction(_scriptObject, name, rFuncName, args);
+        return ScriptClient.CallFunction(_scriptObject, Name, rFuncName, args);
     }
 
     // 方法名

@@ -7,6 +7,7 @@ using ILRuntime.Runtime.Enviorment;
 using ILRuntime.Runtime.Intepreter;
 using System.IO;
 using System.Reflection;
+using SG;
 
 public class ScriptClient
 {
@@ -63,6 +64,7 @@ public class ScriptClient
         {
             appDomain.LoadAssembly(fs);
         }
+        appDomain.RegisterCrossBindingAdaptor(new IExtensibleAdaptor());
         // Every delegate type that script code passes to host code has to be registered here
         // before the script uses it. Convertors wrap the generic Action or Func into the concrete
         // delegate type that Unity UI, DOTween or the SDK APIs expect.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LyStatisticLib;
 
 public class TemplatesOnEnterGame : MonoBehaviour {
   public static TemplatesOnEnterGame instance;

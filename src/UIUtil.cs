@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ProtoType;
 using UnityEngine.UI;
 using System;
 using DG.Tweening;
+using SG;
 
 public class UIUtil : MonoBehaviour
 {
@@ -675,9 +675,9 @@ public class UIUtil : MonoBehaviour
         if (curTt!=null)
         {
             // Killing the tweens stops the completion chain, so the callback runs only from here.
-            // Scale is left at zero, not at one.
+            // The eject-in ends at scale one.
             curTt.DOKill();
-            curTt.localScale = Vector3.zero;
+            curTt.localScale = Vector3.one;
         }
 
         if (curCallBack!=null)

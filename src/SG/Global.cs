@@ -223,11 +223,11 @@ namespace SG
 
     public static string Channel
     {
-      // Every read reloads the value from build.ini and overwrites _Channel, so a value assigned
-      // through the setter is not what the getter returns.
+      // Loaded from build.ini on the first read only, so a value assigned through the setter is kept.
       get
       {
-          _Channel = BuildConfig.GetString("BuildConfig", "Channel", string.Empty);
+          if (_Channel == null)
+            _Channel = BuildConfig.GetString("BuildConfig", "Channel", string.Empty);
           return _Channel;
       }
       set

@@ -38,7 +38,7 @@ namespace SteerManager
             {
                 int i = _open.Count - 1;
 
-                while (i > 2)
+                while (i > 1)
                 {
                     if (_open[i].F < _open[i / 2].F)
                     {
@@ -85,26 +85,26 @@ namespace SteerManager
         /// </summary>
         public Vertex Pop()
         {
+            Vertex vt = _open[1];
+            _open[1] = _open[_open.Count - 1];
+            _open.RemoveAt(_open.Count - 1);
             if (_open.Count > 1)
             {
                 int i = 1;
 
                 while (i * 2 < _open.Count)
                 {
-                    if (_open[i].F > _open[i * 2].F)
-                    {
-                        Vertex v = _open[i];
-                        _open[i] = _open[i * 2];
-                        _open[i * 2] = v;
-                        i = i * 2;
-                    }
+                    // Sift down toward the smaller child.
+                    int c = i * 2;
+                    if (c + 1 < _open.Count && _open[c + 1].F < _open[c].F)
+                        c = c + 1;
 
-                    else if (i * 2 + 1 < _open.Count && _open[i].F > _open[i * 2 + 1].F)
+                    if (_open[i].F > _open[c].F)
                     {
                         Vertex v = _open[i];
-                        _open[i] = _open[i * 2 + 1];
-                        _open[i * 2 + 1] = v;
-                        i = i * 2 + 1;
+                        _open[i] = _open[c];
+                        _open[c] = v;
+                        i = c;
                     }
 
                     else
@@ -112,8 +112,6 @@ namespace SteerManager
                 }
             }
 
-            Vertex vt = _open[1];
-            _open.Remove(vt);
             return vt;
         }
     }
