@@ -131,11 +131,11 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 
+        /// <summary>frameCount keeps counting, as in Unity, where it never restarts while the game runs.</summary>
         internal static void Reset()
         {
             t = 0;
             deltaTime = 0;
-            frameCount = 0;
         }
     }
 
