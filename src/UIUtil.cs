@@ -898,18 +898,19 @@ public class UIUtil : MonoBehaviour
 	/// <param name="interval">Interval.</param>
 	public static IEnumerator AnimationRightIn(List<Transform> TargetList, Action callback = null, Action callbackOnStart = null, float time = 0.24f, float distance = 2, float interval = 0.02f)
 	{
+		Queue<float> ends = new Queue<float>();
 		foreach (Transform child in TargetList)
 		{
 			// Every item is moved to its start position first, so none of them shows at its final
 			// place while it waits for its turn.
+			ends.Enqueue(child.localPosition.x);
 			child.GetComponent<RectTransform>().anchoredPosition = new Vector2(
 			child.GetComponent<RectTransform>().anchoredPosition.x * distance + child.GetComponent<RectTransform>().rect.width,
 			child.GetComponent<RectTransform>().anchoredPosition.y);
 		}
 		foreach (Transform child in TargetList)
 		{
-			child.DOLocalMoveX(child.GetComponent<RectTransform>().anchoredPosition.x * distance + child.GetComponent<RectTransform>().rect.width,
-				time).From().SetEase(Ease.Linear).OnStart(() =>
+			child.DOLocalMoveX(ends.Dequeue(), time).SetEase(Ease.Linear).OnStart(() =>
 				{
 					child.gameObject.SetActive(true);
 

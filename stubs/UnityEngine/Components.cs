@@ -93,7 +93,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Plays from the start (as with play-on-awake) until stopped.</summary>
+    /// <summary>Plays from the start (as with play-on-awake) until stopped, and again whenever its object becomes active.</summary>
     public class ParticleSystem : Component
     {
         bool playing = true;

@@ -173,6 +173,8 @@ namespace UnityEngine
         /// <summary>Awake once the object is active in hierarchy, then OnEnable/OnDisable as active-and-enabled changes.</summary>
         internal static void Sync(Component c)
         {
+            if (c is ParticleSystem ps && c.go.activeInHierarchy)
+                ps.Play();
             if (!(c is MonoBehaviour b) || b.destroyed || b.go is null)
                 return;
             bool active = b.go.activeInHierarchy;
