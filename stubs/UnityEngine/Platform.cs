@@ -122,14 +122,12 @@ namespace UnityEngine
 
     public static class Time
     {
-        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         internal static double t;
 
         public static float time => (float)t;
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 
         /// <summary>frameCount keeps counting, as in Unity, where it never restarts while the game runs.</summary>
         internal static void Reset()
