@@ -249,10 +249,12 @@ public class ScriptBehaviour: MonoBehaviour
                 return;
             }
             clickEvents.Add(func);
+            int index = clickEvents.Count - 1;
             rGo.GetComponent<UnityEngine.UI.Button>().onClick.RemoveAllListeners();
             rGo.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
             {
-                func(rGo);
+                if (clickEvents[index] != null)
+                    clickEvents[index](rGo);
             });
         }
     }
@@ -306,8 +308,8 @@ public class ScriptBehaviour: MonoBehaviour
     }
 
     /// <summary>
-    /// Only the entries recorded in clickEvents are nulled; listeners already added to buttons stay
-    /// attached.
+    /// Nulls the entries recorded in clickEvents; the buttons' listeners call through them, so no
+    /// handler given before is reached again.
     /// </summary>
     public void ClearClick()
     {

@@ -96,7 +96,7 @@ public class ScriptClient
         });
         appDomain.DelegateManager.RegisterMethodDelegate<LYNet.TcpObject>();
         appDomain.DelegateManager.RegisterFunctionDelegate<System.Byte[]>();
-        appDomain.DelegateManager.RegisterDelegateConvertor<System.Func<byte[][]>>((action) =>
+        appDomain.DelegateManager.RegisterDelegateConvertor<System.Func<System.Byte[]>>((action) =>
         {
             return new System.Func<System.Byte[]>(() =>
             {
@@ -130,7 +130,7 @@ public class ScriptClient
         appDomain.DelegateManager.RegisterFunctionDelegate<ILTypeInstance, ILTypeInstance, System.Int32>();
         appDomain.DelegateManager.RegisterDelegateConvertor<System.Comparison<ILTypeInstance>>((action) =>
         {
-            return new System.Func<ILTypeInstance, ILTypeInstance, System.Int32>((arg0, arg1) =>
+            return new System.Comparison<ILTypeInstance>((arg0, arg1) =>
             {
                 return ((Func<ILTypeInstance, ILTypeInstance, System.Int32>)action)(arg0, arg1);
             });
@@ -138,7 +138,7 @@ public class ScriptClient
         appDomain.DelegateManager.RegisterMethodDelegate<float>();
         appDomain.DelegateManager.RegisterDelegateConvertor<UnityEngine.Events.UnityAction<float>>((act) =>
         {
-            return new System.Action<float>((obj0) =>
+            return new UnityEngine.Events.UnityAction<float>((obj0) =>
             {
                 ((System.Action<float>)act)(obj0);
             });
@@ -147,7 +147,7 @@ public class ScriptClient
         appDomain.DelegateManager.RegisterMethodDelegate<bool>();
         appDomain.DelegateManager.RegisterDelegateConvertor<UnityEngine.Events.UnityAction<float>>((act) =>
         {
-            return new System.Action<float>((obj0) =>
+            return new UnityEngine.Events.UnityAction<float>((obj0) =>
             {
                 ((Action<float>)act)(obj0);
             });
@@ -161,14 +161,14 @@ public class ScriptClient
         {
             return new DG.Tweening.Core.DOGetter<float>(() =>
             {
-                return ((DG.Tweening.Core.DOGetter<System.Single>)act)();
+                return ((Func<System.Single>)act)();
             });
         });
         appDomain.DelegateManager.RegisterDelegateConvertor<DG.Tweening.Core.DOSetter<float>>((act) =>
         {
             return new DG.Tweening.Core.DOSetter<float>((pNewValue) =>
             {
-                ((DG.Tweening.Core.DOSetter<float>)act)(pNewValue);
+                ((Action<float>)act)(pNewValue);
             });
         });
         appDomain.DelegateManager.RegisterDelegateConvertor<LocalNotificationSDK.Handler>((act) =>

@@ -4,9 +4,12 @@ using Xunit;
 
 public class LauncherTests : EngineTest
 {
-    [Fact]
-    public void StartRunsPreInitAndStoresGameInstance()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void StartRunsPreInitAndStoresGameInstance(bool isEditor)
     {
+        Application.isEditor = isEditor;
         Launcher launcher = new GameObject("Launcher").AddComponent<Launcher>();
         for (int i = 0; i < 300 && launcher != null; i++)
             EngineLoop.Frame();

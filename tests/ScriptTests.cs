@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using ILRuntime.Runtime.Intepreter;
 using UnityEngine;
 using UnityEngine.UI;
@@ -91,6 +94,27 @@ public class ScriptTests : EngineTest
         f.text = "abc";
 
         Assert.Equal(new object[] { b.gameObject, true, 0.5f, f.gameObject }, got);
+        sb.ClearClick();
+        b.onClick.Invoke();
+        Assert.Equal(4, got.Count);
+    }
+
+    [Fact]
+    public void EveryConvertorGivesItsKeyTypeAndCallsThrough()
+    {
+        foreach (var pair in ScriptClient.appDomain.DelegateManager.Convertors)
+        {
+            MethodInfo invoke = pair.Key.GetMethod("Invoke");
+            ParameterExpression[] ps = invoke.GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
+            var calls = new StrongBox<int>();
+            System.Type shape = Expression.GetDelegateType(ps.Select(p => p.Type).Append(invoke.ReturnType).ToArray());
+            Expression body = Expression.Block(Expression.PostIncrementAssign(Expression.Field(Expression.Constant(calls), "Value")), Expression.Default(invoke.ReturnType));
+            System.Delegate converted = pair.Value(Expression.Lambda(shape, body, ps).Compile());
+
+            Assert.IsType(pair.Key, converted);
+            converted.DynamicInvoke(ps.Select(p => p.Type.IsValueType ? System.Activator.CreateInstance(p.Type) : null).ToArray());
+            Assert.Equal(1, calls.Value);
+        }
     }
 
     [Fact]
