@@ -116,6 +116,14 @@ public class NetworkManager : TSingleton<NetworkManager>
                     {
                         LibProtobuf.AddDouble(fieldName, (System.Double)item);
                     }
+                    else if (item.GetType() == typeof(System.Byte[]))
+                    {
+                        byte[] bytes = item as byte[];
+                        if (bytes.Length > 0)
+                        {
+                            LibProtobuf.AddBytes(fieldName, ref bytes[0], bytes.Length);
+                        }
+                    }
                     else
                     {
                         // A non-primitive list item becomes a new repeated message entry and is
@@ -389,9 +397,9 @@ public class NetworkManager : TSingleton<NetworkManager>
     public DateTime ConvertIntDateTime(uint timestamp)
     {
         System.DateTime time = System.DateTime.MinValue;
-        // The epoch is moved to local time before the seconds are added. For example, 3600 gives
-        // one hour after local-time 1970-01-01 00:00 UTC.
-        time = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddSeconds(timestamp);
+        // The seconds are added to the 1970 epoch (UTC) before the instant is moved to local time,
+        // so summer time applies by the date itself.
+        time = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1).AddSeconds(timestamp));
         return time;
     }
 }

@@ -54,11 +54,13 @@ public class NetworkTests : EngineTest
         Set(m, "_f", 1.5f);
         Set(m, "_d", 2.25);
         Set(m, "_raw", new byte[] { 0, 255, 3 });
+        Set(m, "_camp", 2);
         object[][] lists =
         {
             new object[] { "_li", 1, 2 }, new object[] { "_ll", 3L }, new object[] { "_lu", 4u },
             new object[] { "_lul", 5ul }, new object[] { "_lb", true, false }, new object[] { "_lf", 0.5f },
             new object[] { "_ld", 0.25 }, new object[] { "_ls", "a", "" },
+            new object[] { "_lraw", new byte[] { 1, 2 }, new byte[] { 3 } },
         };
         foreach (object[] l in lists)
             foreach (object v in l[1..])
@@ -80,6 +82,7 @@ public class NetworkTests : EngineTest
         Assert.Equal(1.5f, Get(r, "_f"));
         Assert.Equal(2.25, Get(r, "_d"));
         Assert.Equal(new byte[] { 0, 255, 3 }, Get(r, "_raw"));
+        Assert.Equal(2, Get(r, "_camp"));
         Assert.Equal(new object[] { 9, 1, 2 }, ((IList)Get(r, "_li")).Cast<object>());
         foreach (object[] l in lists[1..])
             Assert.Equal(l[1..], ((IList)Get(r, (string)l[0])).Cast<object>());
@@ -129,14 +132,15 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
-    public void ConvertIntDateTimeIsSecondsAfterLocalEpoch()
+    public void ConvertIntDateTimeIsLocalTimeOfTheInstant()
     {
         string tz = Environment.GetEnvironmentVariable("TZ");
-        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+        Environment.SetEnvironmentVariable("TZ", "Europe/Berlin");
         TimeZoneInfo.ClearCachedData();
         try
         {
-            Assert.Equal(new DateTime(1970, 1, 1, 10, 0, 0), net.ConvertIntDateTime(3600));
+            Assert.Equal(new DateTime(2024, 7, 1, 14, 0, 0), net.ConvertIntDateTime(1719835200));
+            Assert.Equal(new DateTime(2024, 1, 1, 13, 0, 0), net.ConvertIntDateTime(1704110400));
         }
         finally
         {

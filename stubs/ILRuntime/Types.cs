@@ -198,9 +198,14 @@ namespace ILRuntime.Reflection
         public override object[] GetCustomAttributes(Type attributeType, bool inherit) => inner.GetCustomAttributes(attributeType, inherit);
         public override bool IsDefined(Type attributeType, bool inherit) => inner.IsDefined(attributeType, inherit);
 
-        public override object GetValue(object obj) => domain.Out(inner.GetValue(domain.Unwrap(obj)));
+        /// <summary>A script enum comes out as its underlying integer, as under ILRuntime.</summary>
+        public override object GetValue(object obj)
+        {
+            object value = inner.GetValue(domain.Unwrap(obj));
+            return value is Enum ? Convert.ChangeType(value, Enum.GetUnderlyingType(value.GetType())) : domain.Out(value);
+        }
 
         public override void SetValue(object obj, object value, BindingFlags invokeAttr, Binder binder, CultureInfo culture)
-            => inner.SetValue(domain.Unwrap(obj), domain.Unwrap(value), invokeAttr, binder, culture);
+            => inner.SetValue(domain.Unwrap(obj), inner.FieldType.IsEnum && value != null ? Enum.ToObject(inner.FieldType, value) : domain.Unwrap(value), invokeAttr, binder, culture);
     }
 }

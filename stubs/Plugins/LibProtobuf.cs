@@ -106,6 +106,7 @@ public static class LibProtobuf
     public static void AddBool(string field, bool value) => Add(field, KBool, value);
     public static void AddFloat(string field, float value) => Add(field, KFloat, value);
     public static void AddDouble(string field, double value) => Add(field, KDouble, value);
+    public static void AddBytes(string field, ref byte first, int len) => Add(field, KBytes, MemoryMarshal.CreateSpan(ref first, len).ToArray());
 
     public static bool HasField(string field) => Current.Fields.TryGetValue(field, out Field f) && f.Values.Count > 0;
 

@@ -4,6 +4,8 @@ using ProtoBuf;
 
 namespace LYNet.Msg
 {
+    public enum Camp { Red, Blue, Green }
+
     public class Sub : IExtensible
     {
         private int _id;
@@ -25,6 +27,8 @@ namespace LYNet.Msg
         private float _f;
         private double _d;
         private byte[] _raw;
+        private Camp _camp = Camp.Blue;
+        private readonly List<byte[]> _lraw = new List<byte[]>();
         private readonly List<int> _li = new List<int>();
         private readonly List<long> _ll = new List<long>();
         private readonly List<uint> _lu = new List<uint>();
