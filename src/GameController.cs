@@ -66,4 +66,10 @@ public class GameController : MonoBehaviour
         }
         done();
     }
+
+    void OnApplicationQuit()
+    {
+        if (LoginSdk != null)
+            LoginSdk.OnApplicationQuit();
+    }
 }

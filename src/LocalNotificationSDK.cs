@@ -73,7 +73,7 @@ public class LocalNotificationSDK : MonoBehaviour
             {
                 if (System.DateTime.Now.Hour < newDate.Hour)
                 {
-                    long delay = (newDate.Hour - System.DateTime.Now.Hour) * 60 * 60 + (newDate.Minute - System.DateTime.Now.Minute) * 60 + (newDate.Second - System.DateTime.Now.Second);
+                    long delay = ((long)(newDate.Date - System.DateTime.Now.Date).Days * 24 * 60 * 60) + (newDate.Hour - System.DateTime.Now.Hour) * 60 * 60 + (newDate.Minute - System.DateTime.Now.Minute) * 60 + (newDate.Second - System.DateTime.Now.Second);
                     delay *= 1000;
                     // One day in milliseconds, used as the repeat interval.
                     long deltaTime = 24 * 60 * 60 * 1000;
@@ -81,9 +81,10 @@ public class LocalNotificationSDK : MonoBehaviour
                 }
                 else
                 {
-                    // Reached when the target is later in the current hour. For example, now 12:10
-                    // and target 12:40 give 1,800 s, sent as 1,800,000 ms.
-                    var delay = (newDate.Hour - System.DateTime.Now.Hour) * 60 * 60 + (newDate.Minute - System.DateTime.Now.Minute) * 60 + (newDate.Second - System.DateTime.Now.Second);
+                    // Reached when the target is later in the current hour or on a later day at an
+                    // earlier hour. For example, now 12:10 and target 12:40 give 1,800 s, sent as
+                    // 1,800,000 ms.
+                    var delay = ((long)(newDate.Date - System.DateTime.Now.Date).Days * 24 * 60 * 60) + (newDate.Hour - System.DateTime.Now.Hour) * 60 * 60 + (newDate.Minute - System.DateTime.Now.Minute) * 60 + (newDate.Second - System.DateTime.Now.Second);
                     delay *= 1000;
                     long deltaTime = 24 * 60 * 60 * 1000;
                     LocalNotification.SendRepeatingNotification(id, delay, deltaTime, title, message, new Color32(0xff, 0x44, 0x44, 255), true, true, true, "");

@@ -9,7 +9,7 @@ public class SdkTests : EngineTest
     static string[] Java() => AndroidJavaClass.Calls.Select(c => c.method).ToArray();
 
     [Fact]
-    public void InitializeCreatesLoginSdkAndSdkObjects()
+    public void InitializeCreatesLoginSdkAndSdkObjectsAndQuitReachesSdk()
     {
         bool done = false;
         GameController.Instance.Initialize(() => done = true);
@@ -19,6 +19,10 @@ public class SdkTests : EngineTest
         Assert.NotNull(GameObject.Find("AlveNixSDK").GetComponent<AlveNixSDK>());
         Assert.NotNull(GameObject.Find("ServerNotificationSdk").GetComponent<ServerNotificationSDK>());
         Assert.NotNull(GameObject.Find("LocalNotificationSdk").GetComponent<LocalNotificationSDK>());
+
+        Application.isEditor = false;
+        Application.Quit();
+        Assert.Equal(new[] { "HideFloat", "ExitGame" }, Java());
     }
 
     [Theory]
@@ -112,6 +116,12 @@ public class SdkTests : EngineTest
         DateTime tomorrow = day.AddDays(1).AddHours(9);
         LocalNotificationSDK.NotificationMessage(4, "t", "m", tomorrow, false);
         AssertDelay(4, tomorrow, 0);
+
+        DateTime earlier = now.AddDays(1).AddHours(-1), later = now.AddDays(1).AddHours(1);
+        LocalNotificationSDK.NotificationMessage(5, "t", "m", earlier, true);
+        AssertDelay(5, earlier, 86400000);
+        LocalNotificationSDK.NotificationMessage(6, "t", "m", later, true);
+        AssertDelay(6, later, 86400000);
     }
 
     [Fact]
