@@ -45,7 +45,7 @@ public class DraggableHandle : MonoBehaviour, IDragHandler
 			canvasPlane.Raycast (screenRay, out distance);
 			result = canvasRect.InverseTransformPoint (screenRay.origin + screenRay.direction * distance);
 			max = -Vector2.Scale (size, canvasRect.pivot);
-			size = min - max;
+			size = min + max;
 		}
 
 		result.x = Mathf.Clamp (result.x, max.x, size.x);

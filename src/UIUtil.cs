@@ -541,7 +541,7 @@ public class UIUtil : MonoBehaviour
 		{
 			if (child == null)
 				break;
-			CanvasRenderer[] canvasRe = child.GetComponentsInChildren<CanvasRenderer>();
+			CanvasRenderer[] canvasRe = child.GetComponentsInChildren<CanvasRenderer>(true);
 			foreach (CanvasRenderer cr in canvasRe)
 			{
 
@@ -660,6 +660,8 @@ public class UIUtil : MonoBehaviour
 								callback();
 								callback = null;
 							}
+							curTt = null;
+							curCallBack = null;
 						});
 					});
 				});
@@ -913,7 +915,10 @@ public class UIUtil : MonoBehaviour
 			child.DOLocalMoveX(ends.Dequeue(), time).SetEase(Ease.Linear).OnStart(() =>
 				{
 					child.gameObject.SetActive(true);
-
+					if (callbackOnStart != null)
+					{
+						callbackOnStart();
+					}
 				}).OnComplete(()=>{
 					if(callback != null){
 						// The callback runs once per item, not once for the whole list.
@@ -974,7 +979,7 @@ public class UIUtil : MonoBehaviour
 		{
 			if (targetGo[i] == null)
 				break;
-			CanvasRenderer[] canvasRe = targetGo[i].GetComponentsInChildren<CanvasRenderer>();
+			CanvasRenderer[] canvasRe = targetGo[i].GetComponentsInChildren<CanvasRenderer>(true);
 
 			//渐变执行体
 			for (int j = 0; j < canvasRe.Length; j++)

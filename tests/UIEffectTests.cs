@@ -99,6 +99,7 @@ public class UIEffectTests : EngineTest
     [Theory]
     [InlineData(RenderMode.ScreenSpaceOverlay, false, 300, 40, 20)]
     [InlineData(RenderMode.ScreenSpaceCamera, true, 300, 20, 10)]
+    [InlineData(RenderMode.ScreenSpaceCamera, true, 840, 10, 10)]
     [InlineData(RenderMode.ScreenSpaceCamera, false, 300, 40, 20)]
     [InlineData(RenderMode.ScreenSpaceOverlay, false, 800, 0, 20)]
     public void HandleDragMovesPanelByPointerTravel(RenderMode m, bool cam, float x, float dx, float dy)

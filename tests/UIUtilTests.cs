@@ -165,12 +165,13 @@ public class UIUtilTests : EngineTest
         var l = Items(3);
         l.ForEach(t => t.gameObject.SetActive(false));
         int n = 0, s = 0;
-        Go(UIUtil.AnimationRightIn(l, () => n++));
+        Go(UIUtil.AnimationRightIn(l, () => n++, () => s++));
         Assert.Equal(100f, l[2].localPosition.x);
         EngineLoop.Frames(60);
         At(l, 0);
         Assert.True(l.All(t => t.gameObject.activeSelf));
         Assert.Equal(3, n);
+        Assert.Equal(3, s);
         Transform o = l[0];
         o.gameObject.SetActive(false);
         UIUtil.OneItemAnimationRightIn(o, () => n++, () => s++);
@@ -179,7 +180,7 @@ public class UIUtilTests : EngineTest
         EngineLoop.Frames(30);
         Assert.Equal(0f, o.localPosition.x);
         Assert.Equal(4, n);
-        Assert.Equal(1, s);
+        Assert.Equal(4, s);
     }
 
     [Theory]
@@ -207,7 +208,8 @@ public class UIUtilTests : EngineTest
     [InlineData(true, true, true, 1)]
     [InlineData(false, false, false, 1)]
     [InlineData(false, true, false, 0)]
-    public void EjectAndStop(bool eIn, bool stop, bool active, float scale)
+    [InlineData(true, true, true, 1, true)]
+    public void EjectAndStop(bool eIn, bool stop, bool active, float scale, bool late = false)
     {
         var t = Child(eIn ? null : new GameObject("p"), "e").transform;
         int n = 0;
@@ -215,7 +217,7 @@ public class UIUtilTests : EngineTest
             UIUtil.EjectIn(t, () => n++);
         else
             UIUtil.EjecOut(t, () => n++);
-        EngineLoop.Frame();
+        EngineLoop.Frames(late ? 30 : 1);
         if (stop)
             (eIn ? (System.Action)UIUtil.StopEjectInRightNow : UIUtil.StopEjecOutRightNow)();
         EngineLoop.Frames(30);
@@ -242,10 +244,13 @@ public class UIUtilTests : EngineTest
     [InlineData(0, 0f, 1f, true, 2)]
     [InlineData(1, 1f, 0f, false, 0)]
     [InlineData(2, 0f, 1f, true, 2)]
-    public void FadesThroughTaskManager(int mode, float from, float to, bool active, int calls)
+    [InlineData(0, 0f, 1f, true, 2, true)]
+    [InlineData(2, 0f, 1f, true, 2, true)]
+    public void FadesThroughTaskManager(int mode, float from, float to, bool active, int calls, bool hidden = false)
     {
         var gs = new List<GameObject> { new GameObject("a"), new GameObject("b") };
         var rs = gs.ConvertAll(g => g.AddComponent<Image>().GetComponent<CanvasRenderer>());
+        gs.ForEach(g => g.SetActive(!hidden));
         rs.ForEach(r => r.SetAlpha(0.5f));
         int n = 0;
         Global.TaskManager.StartTask(mode < 2
