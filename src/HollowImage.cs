@@ -57,9 +57,9 @@ public class HollowImage :MaskableGraphic,ICanvasRaycastFilter {
 
 	public bool IsRaycastLocationValid (Vector2 sp, Camera eventCamera)
 	{
-		// False inside the hole lets clicks reach the UI beneath. Everywhere else this graphic
-		// blocks them.
-		return !RectTransformUtility.RectangleContainsScreenPoint (HollowRect, sp, eventCamera);
+		// False inside the hole lets clicks reach the UI beneath. Everywhere else, and everywhere
+		// while no hole is assigned, this graphic blocks them.
+		return !HollowRect || !RectTransformUtility.RectangleContainsScreenPoint (HollowRect, sp, eventCamera);
 	}
 
 	protected override void OnPopulateMesh (VertexHelper vh)
@@ -83,7 +83,7 @@ public class HollowImage :MaskableGraphic,ICanvasRaycastFilter {
 		AddQuad (vh, new Vector2 (HollowRect.anchoredPosition.x + hRect.width / 2, hRect.center.y), new Vector2 (pixelAdjustedRect.xMax, HollowRect.anchoredPosition.y - hRect.height / 2), color);
 
 		// Bottom
-		AddQuad (vh, new Vector2 (pixelAdjustedRect.xMin, HollowRect.anchoredPosition.y - hRect.height / 2), new Vector2 (pixelAdjustedRect.xMax, - pixelAdjustedRect.yMax), color);
+		AddQuad (vh, new Vector2 (pixelAdjustedRect.xMin, HollowRect.anchoredPosition.y - hRect.height / 2), new Vector2 (pixelAdjustedRect.xMax, pixelAdjustedRect.yMin), color);
 	}
 
 	/// <summary>

@@ -133,9 +133,9 @@ public class LocalNotificationSDK : MonoBehaviour
 
     void OnApplicationQuit()
     {
-        if (m_handerPause != null)
+        if (m_handerQuit != null)
         {
-            m_handerPause();
+            m_handerQuit();
         }
     }
 

@@ -159,9 +159,9 @@ public class NetworkManager : TSingleton<NetworkManager>
             var fieldValue = filedInfo.GetValue(clrObject);
             var fieldType = clrObject.Type.FieldTypes[fieldIdex];
 
-            // A null member can only be filled as bytes or as a new nested object, and only when
-            // the message carries that field.
-            if (fieldValue == null)
+            // A null or bytes member can only be filled as bytes or as a new nested object, and
+            // only when the message carries that field.
+            if (fieldValue == null || fieldType.FullName == "System.Byte[]")
             {
                 if (!LibProtobuf.HasField(fieldName))
                 {
@@ -171,7 +171,7 @@ public class NetworkManager : TSingleton<NetworkManager>
                 {
                     int len = LibProtobuf.GetBytesLen(fieldName);
                     // The ref to element 0 needs at least one element, so zero-length bytes leave
-                    // the member null.
+                    // the member as it was.
                     if (len > 0)
                     {
                         byte[] bytes = new byte[len];
@@ -349,10 +349,11 @@ public class NetworkManager : TSingleton<NetworkManager>
         LibProtobuf.CreateMsg(msgInstance.Type.Name);
         SetPBMsg(msgInstance, 0);
         // The buffer is sized from the serialized length and written through a ref to its first
-        // byte.
+        // byte; a message of defaults serializes to no bytes and has nothing to write.
         int length = LibProtobuf.GetSerializeLength();
         byte[] send = new byte[length];
-        LibProtobuf.SerializeMsg(ref send[0]);
+        if (length > 0)
+            LibProtobuf.SerializeMsg(ref send[0]);
         // The working message is released before returning. The returned array does not depend on
         // it.
         LibProtobuf.DelMsg();
@@ -370,8 +371,8 @@ public class NetworkManager : TSingleton<NetworkManager>
         if (LibProtobuf.CreateMsg(clrObject.Type.Name))
         {
             // The length comes from the packet header, not from data.Length, so recv.data may be
-            // larger than the payload.
-            if (LibProtobuf.ParseMsg(ref recv.data[0], (int)recv.head.len))
+            // larger than the payload. An empty payload is a valid message of defaults.
+            if (recv.head.len == 0 || LibProtobuf.ParseMsg(ref recv.data[0], (int)recv.head.len))
             {
                 GetPBMsg(clrObject, 0);
             }
@@ -386,8 +387,8 @@ public class NetworkManager : TSingleton<NetworkManager>
         ILTypeInstance clrObject = sc.ILInstance;
         if (LibProtobuf.CreateMsg(clrObject.Type.Name))
         {
-            // Here the whole array is the payload, and data[0] requires it to be non-empty.
-            if (LibProtobuf.ParseMsg(ref data[0], data.Length))
+            // Here the whole array is the payload; an empty one is a valid message of defaults.
+            if (data.Length == 0 || LibProtobuf.ParseMsg(ref data[0], data.Length))
             {
                 GetPBMsg(clrObject, 0);
             }

@@ -259,8 +259,8 @@ public class UIUtil : MonoBehaviour
 
 			child.gameObject.SetActive(true);
 			child.GetChild(0).gameObject.SetActive(true);
-			// Buttons stay non-interactable while the items fly. They are re-enabled only in the
-			// last item's completion, and only when parent is given.
+			// Buttons stay non-interactable while the items fly. They are re-enabled in the last
+			// item's completion.
 			if (child.GetChild(0).GetComponent<Button>() != null)
 			{
 				child.GetChild(0).GetComponent<Button>().interactable = false;
@@ -288,13 +288,13 @@ public class UIUtil : MonoBehaviour
 						{
 							parent.GetComponent<VerticalLayoutGroup>().enabled = true;
 						}
+					}
 
-						for (int j = 0; j < TargetList.Count; j++)
+					for (int j = 0; j < TargetList.Count; j++)
+					{
+						if (TargetList[j].GetChild(0).GetComponent<Button>() != null)
 						{
-							if (TargetList[j].GetChild(0).GetComponent<Button>() != null)
-							{
-								TargetList[j].GetChild(0).GetComponent<Button>().interactable = true;
-							}
+							TargetList[j].GetChild(0).GetComponent<Button>().interactable = true;
 						}
 					}
 					//执行外部回调
@@ -324,16 +324,15 @@ public class UIUtil : MonoBehaviour
 		//激活 相关layout组件（VerticalLayoutGroup/GridLayoutGroup），并强制刷新一帧。
 		if (parent != null)
 		{
-			// This requires a GridLayoutGroup on parent. Unlike ListFlayIn, no null check is made
-			// here.
-			parent.GetComponent<GridLayoutGroup>().enabled = true;
+			// This requires a layout group (Grid or Vertical) on parent.
+			parent.GetComponent<LayoutGroup>().enabled = true;
 			for (int i = 0; i < TargetList.Count; i++)
 			{ //为了强制刷新一帧，必须先启用GameObject
 				TargetList[i].GetChild(0).gameObject.SetActive(true);
 
 			}
 			yield return null;
-			parent.GetComponent<GridLayoutGroup>().enabled = false;
+			parent.GetComponent<LayoutGroup>().enabled = false;
 
 		}
 
@@ -357,7 +356,7 @@ public class UIUtil : MonoBehaviour
 				   //重新启用layout 组件
 					if (parent != null)
 					{
-						parent.GetComponent<GridLayoutGroup>().enabled = true;
+						parent.GetComponent<LayoutGroup>().enabled = true;
 						for (int j = 0; j < TargetList.Count; j++)
 						{
 							// After the fly-out the first children are hidden, while the items
@@ -393,9 +392,9 @@ public class UIUtil : MonoBehaviour
 		//禁用parent 的layout 组件
 		if (parent != null)
 		{
-			// This requires a GridLayoutGroup on parent. The grid is off during the move so the
-			// tweens are not overridden.
-			parent.GetComponent<GridLayoutGroup>().enabled = false;
+			// This requires a layout group (Grid or Vertical) on parent. It is off during the move
+			// so the tweens are not overridden.
+			parent.GetComponent<LayoutGroup>().enabled = false;
 		}
 
 		for (int i = 0; i < TargetList.Count; i++)
@@ -407,14 +406,14 @@ public class UIUtil : MonoBehaviour
 
 				child.DOLocalMoveX(tempV, time).SetEase(Ease.Linear).OnComplete(() =>
 				{  //回调放在被移除的Transform动作结束时
-					// The removed item goes to the end of the sibling order before the grid is
-					// re-enabled, so the grid relayout places it last.
+					// The removed item goes to the end of the sibling order before the layout is
+					// re-enabled, so the relayout places it last.
 					child.SetAsLastSibling();  //将Transform设置为最后一个子物体
 
 					//重启layout组件
 					if (parent != null)
 					{
-						parent.GetComponent<GridLayoutGroup>().enabled = true;
+						parent.GetComponent<LayoutGroup>().enabled = true;
 					}
 					//执行外部回调
 					if (callback != null)
@@ -450,11 +449,11 @@ public class UIUtil : MonoBehaviour
 		//激活 相关layout组件（VerticalLayoutGroup/GridLayoutGroup），并强制刷新一帧。
 		if (parent != null)
 		{
-			// SetEnabled decides whether the grid is toggled at all. When it is false, parent
-			// still triggers the activation pass and the button re-enabling.
+			// SetEnabled decides whether the layout group is toggled at all. When it is false,
+			// parent still triggers the activation pass.
 			if (SetEnabled)
 			{
-				parent.GetComponent<GridLayoutGroup>().enabled = true;
+				parent.GetComponent<LayoutGroup>().enabled = true;
 			}
 
 			for (int i = 0; i < TargetList.Count; i++)
@@ -465,7 +464,7 @@ public class UIUtil : MonoBehaviour
 			yield return null;
 			if (SetEnabled)
 			{
-				parent.GetComponent<GridLayoutGroup>().enabled = false;
+				parent.GetComponent<LayoutGroup>().enabled = false;
 			}
 
 		}
@@ -502,15 +501,15 @@ public class UIUtil : MonoBehaviour
 					{
 						if (SetEnabled)
 						{
-							parent.GetComponent<GridLayoutGroup>().enabled = true;
+							parent.GetComponent<LayoutGroup>().enabled = true;
 						}
+					}
 
-						for (int j = 0; j < TargetList.Count; j++)
+					for (int j = 0; j < TargetList.Count; j++)
+					{
+						if (TargetList[j].GetChild(0).GetComponent<Button>() != null)
 						{
-							if (TargetList[j].GetChild(0).GetComponent<Button>() != null)
-							{
-								TargetList[j].GetChild(0).GetComponent<Button>().interactable = true;
-							}
+							TargetList[j].GetChild(0).GetComponent<Button>().interactable = true;
 						}
 					}
 					//执行外部回调

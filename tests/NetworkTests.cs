@@ -67,6 +67,7 @@ public class NetworkTests : EngineTest
                 ((IList)Get(m, (string)l[0])).Add(v);
         ((IList)Get(r, "_li")).Add(9);
         Set(r, "_e", "x");
+        Set(r, "_raw", new byte[] { 9 });
 
         net.ParseMsg(r.CLRInstance, net.SerializeMsg(m.CLRInstance));
 
@@ -116,6 +117,20 @@ public class NetworkTests : EngineTest
 
         Assert.Equal(-7, Get(r, "_i"));
         Assert.Equal(0, Get(cut, "_i"));
+    }
+
+    [Fact]
+    public void EmptyPayloadParsesAsDefaults()
+    {
+        ILTypeInstance r = New("All"), q = New("All");
+        Set(r, "_i", 3);
+        Set(q, "_i", 3);
+
+        net.ParseMsg(r.CLRInstance, new byte[0]);
+        net.ParseMsg(new RecvData { user = q.CLRInstance, data = new byte[0] });
+
+        Assert.Equal(0, Get(r, "_i"));
+        Assert.Equal(0, Get(q, "_i"));
     }
 
     [Fact]

@@ -128,8 +128,9 @@ public class SdkTests : EngineTest
     public void AwakeAndResumeCancelAndPauseQuitRunHandler()
     {
         LocalNotification.Clear();
-        int paused = 0;
+        int paused = 0, quit = 0;
         LocalNotificationSDK.m_handerPause = () => paused++;
+        LocalNotificationSDK.m_handerQuit = () => quit++;
         LocalNotificationSDK.notifacationId = new List<int> { 7 };
         int[] ids = { 7, 10030, 10031, 10032, 10033 };
 
@@ -143,9 +144,9 @@ public class SdkTests : EngineTest
         EngineLoop.Pause(false);
         Assert.Equal(ids, LocalNotification.Cancelled);
         Application.Quit();
-        Assert.Equal(2, paused);
+        Assert.Equal((1, 1), (paused, quit));
 
-        LocalNotificationSDK.m_handerPause = () => { };
+        LocalNotificationSDK.m_handerPause = LocalNotificationSDK.m_handerQuit = () => { };
         LocalNotificationSDK.notifacationId = new List<int>();
     }
 }

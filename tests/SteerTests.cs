@@ -80,6 +80,7 @@ public class SteerTests : EngineTest
             l.Push(new Vertex(i + 1, 9) { G = fs[i] - 2, H = 2 });
         Assert.Equal(11, l.getVertexByPosition(6, 9).F);
         Assert.Null(l.getVertexByPosition(6, 8));
+        Assert.Null(l.getVertexByPosition(0, 0));
         var got = new List<int>();
         while (l.Count > 0)
             got.Add(l.Pop().F);

@@ -79,6 +79,8 @@ public class UIEffectTests : EngineTest
             string.Join(" ", h.Vertices.Select(v => v.position.x + "," + v.position.y)));
         Assert.False(h.IsRaycastLocationValid(new Vector2(20, 0), null));
         Assert.True(h.IsRaycastLocationValid(new Vector2(40, 0), null));
+        g.HollowRect = null;
+        Assert.True(g.IsRaycastLocationValid(new Vector2(20, 0), null));
         h.HollowRect.anchoredPosition = new Vector2(-20, 0);
         EngineLoop.Frame();
         Assert.Equal(-30f, h.Vertices[6].position.x);

@@ -160,6 +160,22 @@ public class UIUtilTests : EngineTest
     }
 
     [Fact]
+    public void ListFlysWithVerticalLayoutOrNoParent()
+    {
+        var l = Items(2);
+        var vertical = l[0].parent.gameObject.AddComponent<VerticalLayoutGroup>();
+        var btn = l[1].GetComponentInChildren<Button>();
+        int n = 0;
+        Go(UIUtil.ListFlayIn(l, () => n++));
+        EngineLoop.Frames(60);
+        Assert.True(btn.interactable);
+        Go(UIUtil.ListFlayOut(l, () => n++, l[0].parent));
+        EngineLoop.Frames(60);
+        At(l, -200);
+        Assert.True(vertical.enabled && n == 2);
+    }
+
+    [Fact]
     public void RightInsEndInPlace()
     {
         var l = Items(3);

@@ -56,11 +56,11 @@ namespace SteerManager
         }
 
         /// <summary>
-        /// Linear scan over every slot, placeholder included.
+        /// Linear scan over every open vertex; the placeholder in slot 0 is skipped.
         /// </summary>
         public Vertex getVertexByPosition(int x, int y)
         {
-            for (int i = 0; i < _open.Count; i++)
+            for (int i = 1; i < _open.Count; i++)
             {
                 Vertex v = _open[i];
                 if (v.x == x && v.y == y)
