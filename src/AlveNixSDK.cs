@@ -164,9 +164,9 @@ public class AlveNixSDK : MonoBehaviour
         Token = auth_str;
         // This is read before DeleteAll so that lastPackageVersion survives the wipe of every
         // other saved preference.
-        var lastPackagaeVersion = UnityEngine.PlayerPrefs.GetString("lastPackageVersion");
+        var lastPackageVersion = UnityEngine.PlayerPrefs.GetString("lastPackageVersion");
         UnityEngine.PlayerPrefs.DeleteAll();
-        UnityEngine.PlayerPrefs.SetString("lastPackageVersion", lastPackagaeVersion);
+        UnityEngine.PlayerPrefs.SetString("lastPackageVersion", lastPackageVersion);
         // The restart comes only after the new token is stored and preferences are reset.
         RestartApp();
     }

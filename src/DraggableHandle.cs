@@ -28,9 +28,9 @@ public class DraggableHandle : MonoBehaviour, IDragHandler
 	Vector3 FixPosition (Vector3 screenPosition)
 	{
 		Vector3 result ;
-		Vector2 min = canvasRect.sizeDelta;
-		Vector2 max = Vector2.zero;
-		Vector2 size = min;
+		Vector2 canvasSize = canvasRect.sizeDelta;
+		Vector2 min = Vector2.zero;
+		Vector2 max = canvasSize;
 		bool overlay = canvas.renderMode == RenderMode.ScreenSpaceOverlay;
 		bool invalidCamera = canvas.renderMode == RenderMode.ScreenSpaceCamera && canvas.worldCamera == null;
 		// Overlay canvases, and camera canvases with no camera, use screen pixels directly.
@@ -44,12 +44,12 @@ public class DraggableHandle : MonoBehaviour, IDragHandler
 			float distance;
 			canvasPlane.Raycast (screenRay, out distance);
 			result = canvasRect.InverseTransformPoint (screenRay.origin + screenRay.direction * distance);
-			max = -Vector2.Scale (size, canvasRect.pivot);
-			size = min + max;
+			min = -Vector2.Scale (canvasSize, canvasRect.pivot);
+			max = canvasSize + min;
 		}
 
-		result.x = Mathf.Clamp (result.x, max.x, size.x);
-		result.y = Mathf.Clamp (result.y, max.y, size.y);
+		result.x = Mathf.Clamp (result.x, min.x, max.x);
+		result.y = Mathf.Clamp (result.y, min.y, max.y);
 		return result;
 	}
 }

@@ -27,12 +27,12 @@ public class NetworkManager : TSingleton<NetworkManager>
         {
             // Members whose name contains "extensionObject" are never written.
             if (it.Key.Contains("extensionObject")) continue;
-            System.Reflection.FieldInfo filedInfo = (clrObject.Type.ReflectionType as ILRuntime.Reflection.ILRuntimeType).GetField(it.Key);
+            System.Reflection.FieldInfo fieldInfo = (clrObject.Type.ReflectionType as ILRuntime.Reflection.ILRuntimeType).GetField(it.Key);
             // The protobuf field name is the member name with every "@" removed and the first
             // character dropped. For example, "_name" becomes "name", so script members must keep
             // this one-character prefix.
             var fieldName = it.Key.Replace("@", string.Empty).Substring(1);
-            var msgValue = filedInfo.GetValue(clrObject);
+            var msgValue = fieldInfo.GetValue(clrObject);
             // Null members are left out of the outgoing message, so they arrive as unset.
             if (msgValue == null)
             {
@@ -153,11 +153,11 @@ public class NetworkManager : TSingleton<NetworkManager>
         foreach (var it in FieldMapping)
         {
             if (it.Key.Contains("extensionObject")) continue;
-            var fieldIdex = it.Value;
-            System.Reflection.FieldInfo filedInfo = (clrObject.Type.ReflectionType as ILRuntime.Reflection.ILRuntimeType).GetField(it.Key);
+            var fieldIndex = it.Value;
+            System.Reflection.FieldInfo fieldInfo = (clrObject.Type.ReflectionType as ILRuntime.Reflection.ILRuntimeType).GetField(it.Key);
             var fieldName = it.Key.Replace("@",string.Empty).Substring(1);
-            var fieldValue = filedInfo.GetValue(clrObject);
-            var fieldType = clrObject.Type.FieldTypes[fieldIdex];
+            var fieldValue = fieldInfo.GetValue(clrObject);
+            var fieldType = clrObject.Type.FieldTypes[fieldIndex];
 
             // A null or bytes member can only be filled as bytes or as a new nested object, and
             // only when the message carries that field.
@@ -176,7 +176,7 @@ public class NetworkManager : TSingleton<NetworkManager>
                     {
                         byte[] bytes = new byte[len];
                         LibProtobuf.GetBytes(fieldName, ref bytes[0]);
-                        filedInfo.SetValue(clrObject, bytes);
+                        fieldInfo.SetValue(clrObject, bytes);
                     }
                 }
                 else
@@ -184,7 +184,7 @@ public class NetworkManager : TSingleton<NetworkManager>
                     fieldValue = ScriptClient.NewObject(fieldType.FullName);
                     LibProtobuf.MutableMessage(fieldName);
                     GetPBMsg(fieldValue as ILTypeInstance, stack+1);
-                    filedInfo.SetValue(clrObject, fieldValue);
+                    fieldInfo.SetValue(clrObject, fieldValue);
                     LibProtobuf.SetStack(stack);
                 }
                 continue;
@@ -201,62 +201,62 @@ public class NetworkManager : TSingleton<NetworkManager>
                 {
                     byte[] bytes = new byte[len];
                     LibProtobuf.GetString(fieldName, ref bytes[0]);
-                    filedInfo.SetValue(clrObject, System.Text.Encoding.UTF8.GetString(bytes));
+                    fieldInfo.SetValue(clrObject, System.Text.Encoding.UTF8.GetString(bytes));
                 }
                 else
                 {
-                    filedInfo.SetValue(clrObject, string.Empty);
+                    fieldInfo.SetValue(clrObject, string.Empty);
                 }
                 continue;
             }
             if (fieldValue.GetType() == typeof(System.Int32))
             {
-                filedInfo.SetValue(clrObject, LibProtobuf.GetInt32(fieldName));
+                fieldInfo.SetValue(clrObject, LibProtobuf.GetInt32(fieldName));
                 continue;
             }
             if (fieldValue.GetType() == typeof(System.Int64))
             {
-                filedInfo.SetValue(clrObject, LibProtobuf.GetInt64(fieldName));
+                fieldInfo.SetValue(clrObject, LibProtobuf.GetInt64(fieldName));
                 continue;
             }
             if (fieldValue.GetType() == typeof(System.UInt32))
             {
-                filedInfo.SetValue(clrObject, LibProtobuf.GetUInt32(fieldName));
+                fieldInfo.SetValue(clrObject, LibProtobuf.GetUInt32(fieldName));
                 continue;
             }
             if (fieldValue.GetType() == typeof(System.UInt64))
             {
-                filedInfo.SetValue(clrObject, LibProtobuf.GetUInt64(fieldName));
+                fieldInfo.SetValue(clrObject, LibProtobuf.GetUInt64(fieldName));
                 continue;
             }
             if (fieldValue.GetType() == typeof(System.Boolean))
             {
-                filedInfo.SetValue(clrObject, LibProtobuf.GetBool(fieldName));
+                fieldInfo.SetValue(clrObject, LibProtobuf.GetBool(fieldName));
                 continue;
             }
             if (fieldValue.GetType() == typeof(System.Single))
             {
-                filedInfo.SetValue(clrObject, LibProtobuf.GetFloat(fieldName));
+                fieldInfo.SetValue(clrObject, LibProtobuf.GetFloat(fieldName));
                 continue;
             }
             if (fieldValue.GetType() == typeof(System.Double))
             {
-                filedInfo.SetValue(clrObject, LibProtobuf.GetDouble(fieldName));
+                fieldInfo.SetValue(clrObject, LibProtobuf.GetDouble(fieldName));
                 continue;
             }
             // Received items are appended to the existing list, not swapped in. A count of zero
             // leaves the list untouched.
             if (fieldValue is System.Collections.IList)
             {
-                int repaetedLen = LibProtobuf.ListCount(fieldName);
-                if (repaetedLen == 0)
+                int repeatedLen = LibProtobuf.ListCount(fieldName);
+                if (repeatedLen == 0)
                 {
                     continue;
                 }
                 // The element type comes from the member's declared generic argument, not from
                 // items already in the list.
                 var genericType = fieldType.GenericArguments[0].Value.FullName;
-                for (int i = 0; i < repaetedLen; i ++)
+                for (int i = 0; i < repeatedLen; i ++)
                 {
                     if (genericType == "System.String")
                     {
@@ -325,7 +325,7 @@ public class NetworkManager : TSingleton<NetworkManager>
                     LibProtobuf.MutableRepeatedMessage(fieldName, i);
                     // Add is found by reflection with the adaptor type as its parameter, because
                     // the list holds CLR adaptors, not script instances.
-                    System.Type type = filedInfo.FieldType;
+                    System.Type type = fieldInfo.FieldType;
                     System.Type[] argsList = new System.Type[1] { typeof(IExtensibleAdaptor.Adaptor) };
                     System.Reflection.MethodInfo method = type.GetMethod("Add", argsList);
                     GetPBMsg(itemValue as ILTypeInstance, stack + 1);
@@ -397,10 +397,8 @@ public class NetworkManager : TSingleton<NetworkManager>
     }
     public DateTime ConvertIntDateTime(uint timestamp)
     {
-        System.DateTime time = System.DateTime.MinValue;
         // The seconds are added to the 1970 epoch (UTC) before the instant is moved to local time,
         // so summer time applies by the date itself.
-        time = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1).AddSeconds(timestamp));
-        return time;
+        return TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1).AddSeconds(timestamp));
     }
 }
