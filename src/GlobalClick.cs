@@ -97,16 +97,16 @@ public class GlobalClick:MonoBehaviour {
 		}
 		// Pooled instances are reused first. A new one is instantiated only when the pool is
 		// empty.
-		var dis = EffectPool.childCount != 0 ? EffectPool.GetChild (0).gameObject : Instantiate (EffectCurrent, point, EffectCurrent.transform.rotation) as GameObject;
+		var effect = EffectPool.childCount != 0 ? EffectPool.GetChild (0).gameObject : Instantiate (EffectCurrent, point, EffectCurrent.transform.rotation) as GameObject;
 
-		dis.transform.parent = DisPlaying;
+		effect.transform.parent = DisPlaying;
 		// DisPlaying's origin is taken as the screen centre. A tap at (100, 200) on 1920x1080
 		// lands at (-860, -340).
-		dis.transform.localPosition = point - new Vector3 (Screen.width/2,Screen.height/2,0);
+		effect.transform.localPosition = point - new Vector3 (Screen.width/2,Screen.height/2,0);
 		// MonitorEffectOver picks the return pool by this name.
-		dis.name = EffectCurrent.name;
-		dis.SetActive(true);
-		StartCoroutine (MonitorEffectOver (dis));
+		effect.name = EffectCurrent.name;
+		effect.SetActive(true);
+		StartCoroutine (MonitorEffectOver (effect));
 	}
 
 	/// <summary>

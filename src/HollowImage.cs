@@ -67,7 +67,6 @@ public class HollowImage :MaskableGraphic,ICanvasRaycastFilter {
 		if (!this.HollowRect) {
 			return;
 		}
-		Color32 color32 = color;
 		vh.Clear ();
 
 		// The edges treat HollowRect's anchored position as the hole centre. Pos (0,0) with size

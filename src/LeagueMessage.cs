@@ -56,10 +56,8 @@ public class LeagueMessage : MonoBehaviour, ITemplatable {
 		playNum = runNum;
 		contentGroupRect = contentGroup.GetComponent<RectTransform>();
 		RectTransform panelRect = Panel.GetComponent<RectTransform> ();
-		Vector2 panelSize = contentGroupRect.sizeDelta;
 		Vector2 maskSize = panelRect.sizeDelta;
 
-		float w = panelSize.x;
 		float mWidth = maskSize.x;
 
 		marqueeContent.text = msg;

@@ -41,7 +41,7 @@ public class ScriptClient
         }
 
 
-        System.IO.MemoryStream fs = new MemoryStream(dllbuffer);
+        System.IO.MemoryStream dllStream = new MemoryStream(dllbuffer);
 
         // Debug symbols are loaded only when Global.IsNeedPDB is set, and the pdb must come from
         // the same build as the dll.
@@ -57,12 +57,12 @@ public class ScriptClient
             {
                 pdbbuffer = FileUtil.ReadFileWithByte(string.Format("{0}/{0}.pdb", dllName));
             }
-            MemoryStream p = new MemoryStream(pdbbuffer);
-            appDomain.LoadAssembly(fs, p, new Mono.Cecil.Pdb.PdbReaderProvider());
+            MemoryStream pdbStream = new MemoryStream(pdbbuffer);
+            appDomain.LoadAssembly(dllStream, pdbStream, new Mono.Cecil.Pdb.PdbReaderProvider());
         }
         else
         {
-            appDomain.LoadAssembly(fs);
+            appDomain.LoadAssembly(dllStream);
         }
         appDomain.RegisterCrossBindingAdaptor(new IExtensibleAdaptor());
         // Every delegate type that script code passes to host code has to be registered here
@@ -209,9 +209,7 @@ public class ScriptClient
             IType[] types = new IType[args.Length];
             for (int i = 0; i < args.Length; i++)
             {
-                object arg = args[i];
-                IType type = appDomain.GetType(arg.GetType());
-                types[i] = type;
+                types[i] = appDomain.GetType(args[i].GetType());
             }
             return new List<IType>(types);
         }
@@ -226,27 +224,27 @@ public class ScriptClient
 
         // Names taken from instantiated GameObjects carry "(Clone)", e.g. "Hero(Clone)" becomes
         // "Hero" before the namespace prefix is added.
-        string temp = typeName.Replace("(Clone)", string.Empty);
+        string fullName = typeName.Replace("(Clone)", string.Empty);
         // Names already containing "LYNet." or "System." are treated as full names and left
         // unprefixed.
-        if (!temp.Contains("LYNet.") && !temp.Contains("System."))
-            temp = namespaceName + temp;
-        return appDomain.Instantiate(temp, args);
+        if (!fullName.Contains("LYNet.") && !fullName.Contains("System."))
+            fullName = namespaceName + fullName;
+        return appDomain.Instantiate(fullName, args);
     }
 
     public static IType GetType(string typeName)
     {
-        string temp = typeName.Replace("(Clone)", string.Empty);
+        string fullName = typeName.Replace("(Clone)", string.Empty);
         // Only an exact "DataTableUtil" skips the prefix. The test uses the original name, so
         // "DataTableUtil(Clone)" still gets prefixed.
-        if (!typeName.Equals("DataTableUtil") && !temp.Contains("LYNet.") && !temp.Contains("System."))
-            temp = namespaceName + temp;
+        if (!typeName.Equals("DataTableUtil") && !fullName.Contains("LYNet.") && !fullName.Contains("System."))
+            fullName = namespaceName + fullName;
 
-        IType type = appDomain.GetType(temp);
+        IType type = appDomain.GetType(fullName);
 
         // A failed lookup is logged here and null is returned, so callers must check for null.
         if (type == null)
-            Debug.LogError("Get CLRType failed, check full type name:>" + temp);
+            Debug.LogError("Get CLRType failed, check full type name:>" + fullName);
         return type;
     }
 

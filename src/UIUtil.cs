@@ -39,7 +39,7 @@ public class UIUtil : MonoBehaviour
 			go.transform.localPosition = Vector3.zero;
 			go.transform.localRotation = Quaternion.identity;
 
-			ScriptBehaviour rBehaviour = go.AddComponent<ScriptBehaviour>();
+			go.AddComponent<ScriptBehaviour>();
 			// The panel is handed over inactive. The caller's callback runs at the end of the
 			// frame, so it must activate the panel itself if it wants it shown.
 			go.SetActive(false);
@@ -62,7 +62,7 @@ public class UIUtil : MonoBehaviour
 		 UnityEngine.GameObject rGameObject = TSingleton<PanelManager>.Instance.GetCachedPanel(pfbName);
 		if (rGameObject)
 		{
-			UnityEngine.GameObject tmpGameObject = GameObject.Instantiate(rGameObject) as GameObject;
+			UnityEngine.GameObject tmpGameObject = GameObject.Instantiate(rGameObject);
 			panelInitAction(tmpGameObject);
 			TSingleton<PanelManager>.Instance.RemoveCachePanel(pfbName);
 			if (pfbName == "CityPanel") 
@@ -75,7 +75,7 @@ public class UIUtil : MonoBehaviour
 			// m_kCityPanel is only set inside the callback.
 			Global.AssetLoadManager.LoadUIPanel (pfbName,
 				(prefab) => {
-					UnityEngine.GameObject tmpGameObject = GameObject.Instantiate (prefab) as GameObject;
+					UnityEngine.GameObject tmpGameObject = GameObject.Instantiate (prefab);
 					panelInitAction (tmpGameObject);
 					if (pfbName == "CityPanel") 
 					{
@@ -91,8 +91,6 @@ public class UIUtil : MonoBehaviour
 	public static void ShowDialogbox(string content, Action confirmFunc, bool rLetManualHide = true)
 	{
 		DialogBox box = DialogBox.Template("DialogBoxTemplate");
-		// rLetManualHide is passed as the dialog's manualHide flag.
-		bool isForceHide = rLetManualHide;
 		DialogActions rActionConfirm = new DialogActions()
 		{
 			{"确认#t_10036", ()=>{
@@ -103,7 +101,7 @@ public class UIUtil : MonoBehaviour
 			},
 		};
 
-		box.Show(rActionConfirm, content, null, true, isForceHide, false);
+		box.Show(rActionConfirm, content, null, true, rLetManualHide, false);
 	}
 
 	public static void ShowCode(string content, Action confirmFunc)
@@ -125,7 +123,6 @@ public class UIUtil : MonoBehaviour
 	public static void ShowDialogbox(string content, Action confirmFunc, Action cancelFunc, bool rLetManualHide = true)
 	{
 		DialogBox box = DialogBox.Template("DialogBoxTemplate");
-		bool isForceHide = rLetManualHide;
 		DialogActions rActionConfirm = new DialogActions()
 		{
 			{"确认#t_10036", ()=>{
@@ -142,7 +139,7 @@ public class UIUtil : MonoBehaviour
 			}
 		};
 
-		box.Show(rActionConfirm, content, null, true, isForceHide, false);
+		box.Show(rActionConfirm, content, null, true, rLetManualHide, false);
 	}
 
 	public static IEnumerator ShowNewTips(string content)
@@ -152,9 +149,8 @@ public class UIUtil : MonoBehaviour
 		// box appears.
 		yield return new WaitForSeconds(0.2f);
 		DialogBox box = DialogBox.Template("DialogBoxTemplate");
-		string rMessage = content;
 		box.Show(null,
-			rMessage,
+			content,
 			showMaskEntry: true,
 			manualHide: true,
 			showTips: true);
@@ -191,14 +187,14 @@ public class UIUtil : MonoBehaviour
 	{
 		// navigationBarObj stays null until LoadNavigationBar's asynchronous callback has run, so
 		// this must only be called after that load has finished.
-		return GameObject.Instantiate(navigationBarObj) as GameObject;
+		return GameObject.Instantiate(navigationBarObj);
 	}
 
 	public static GameObject GetNavigationBarNew()
 	{
 		// navigationBarObjNew is never assigned in this class; whoever calls this must set it
 		// beforehand.
-		return GameObject.Instantiate(navigationBarObjNew) as GameObject;
+		return GameObject.Instantiate(navigationBarObjNew);
 	}
 
 	//====================================================================================================
@@ -551,7 +547,7 @@ public class UIUtil : MonoBehaviour
 						// deactivated as each of those fades ends.
 						cr.SetAlpha(1);
 						//自动管理任务
-						TaskManager.Task AlphaStart_to_End1 = Global.TaskManager.StartTask(
+						Global.TaskManager.StartTask(
 							UIUtil.AlphaValueSet(cr, 1, 0, time, () =>
 							{
 								child.gameObject.SetActive(false);
@@ -561,7 +557,7 @@ public class UIUtil : MonoBehaviour
 					{
 						cr.SetAlpha(0);
 						//自动管理任务
-						TaskManager.Task AlphaStart_to_End1 = Global.TaskManager.StartTask(
+						Global.TaskManager.StartTask(
 							UIUtil.AlphaValueSet(cr, 0, 1, time, callback), true, TaskList);
 					}
 				}

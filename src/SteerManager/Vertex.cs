@@ -220,7 +220,7 @@ namespace SteerManager
                 }
             }
             //自己格子不能走
-            int target = (int)Mathf.Sqrt((float)targetBounds);
+            int target = (int)Mathf.Sqrt(targetBounds);
                 // target is the footprint side: 3, 5 or 1. The loops mark target cells centred on
                 // the grid middle; for target 3 and centerX 5 that is columns 4 to 6. A rect
                 // narrower than target on either axis pushes these indices out of the grid.
@@ -294,8 +294,7 @@ namespace SteerManager
         /// </summary>
         public bool valid(MapBound mb)
         {
-            bool va = mb.x >= LeftEdge && mb.x < RightEdge && mb.y >= DownEdge && mb.y < UpEdge;
-            return va;
+            return mb.x >= LeftEdge && mb.x < RightEdge && mb.y >= DownEdge && mb.y < UpEdge;
         }
 
         /// <summary>
@@ -303,8 +302,7 @@ namespace SteerManager
         /// </summary>
         public bool Valid(MapBound mb, Vector3 pos)
         {
-            MapBound mb1 = new MapBound(pos.x / unit, pos.y / unit);
-            return mb == mb1;
+            return mb == new MapBound(pos.x / unit, pos.y / unit);
         }
 
         public MapBound GetMapBound(Vector3 pos)
